@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+
+using LogFile;
+using Xunit;
+
+namespace Tests
+{
+    public class LogFileTests
+    {
+        [Fact]
+        public void LogBaseWriterThreadFlushesOnStop()
+        {
+            string name = TempFiles.PathOf("thread.log");
+            LogBase log = new LogBase(name, 1);
+
+            log.Start(true);
+            log.Record("first message");
+            log.Stop();
+
+            Assert.Contains("):  first message\n", File.ReadAllText(name));
+        }
+
+        [Fact]
+        public void LogBaseWithoutThreadWritesOnlyPastTheLimit()
+        {
+            string name = TempFiles.PathOf("limit.log");
+            LogBase log = new LogBase(name, 1);
+
+            for (int i = 0; i < 1024; i++)
+                log.Record("message " + i);
+            Assert.Equal("", File.ReadAllText(name));
+
+            log.Record("message 1024");
+            string text = File.ReadAllText(name);
+            Assert.Contains("message 0\n", text);
+            Assert.Contains("message 1024\n", text);
+        }
+
+        [Fact]
+        public void LogBaseRejectsAWriteIntervalOfZero()
+        {
+            Exception e = Assert.Throws<Exception>(() => new LogBase(TempFiles.PathOf("zero.log"), 0));
+            Assert.Equal("Invalid Input of Writing Interval", e.Message);
+        }
+
+        [Fact]
+        public void LowSpeedLogsWritesEvery128AndTheRestOnAFileChange()
+        {
+            string first = TempFiles.PathOf("lowspeed1.log");
+            LowSpeedHardwareLogs log = new LowSpeedHardwareLogs();
+            log.SetLogFileName(first);
+
+            for (int i = 0; i < 127; i++)
+                log.Record("t" + i, i, 2.5, 300);
+            Assert.Equal("", File.ReadAllText(first));
+
+            log.Record("t127", 127, 2.5, 300);
+            log.Record("t128", 128, 2.5, 300);
+            string[] lines = File.ReadAllLines(first);
+            Assert.Equal(128, lines.Length);
+            Assert.Equal("t127\t127\t2.5\t300", lines[127]);
+
+            log.SetLogFileName(TempFiles.PathOf("lowspeed2.log"));
+            Assert.Equal("t128\t128\t2.5\t300", File.ReadAllLines(first)[128]);
+        }
+    }
+}

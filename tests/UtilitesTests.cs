@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.IO;
+
+using BRIRENIX.Utilites;
+using Xunit;
+
+namespace Tests
+{
+    public class UtilitesTests
+    {
+        [Fact]
+        public void FileInformationReportsEachChangeOnceAndASwitch()
+        {
+            string first = TempFiles.Write("info1.txt", "a");
+            string second = TempFiles.Write("info2.txt", "b");
+            FileInformation info = new FileInformation();
+
+            Assert.False(info.SetFileName(""));
+            Assert.True(info.SetFileName(first));
+            Assert.True(info.Exit);
+            Assert.False(info.IsFileModified());
+
+            File.SetLastWriteTime(first, File.GetLastWriteTime(first).AddSeconds(10));
+            Assert.True(info.IsFileModified());
+            Assert.False(info.IsFileModified(first));
+            Assert.Equal(File.GetLastWriteTime(first), info.LastModifedTime);
+
+            Assert.True(info.IsFileModified(second));
+            Assert.Equal(second, info.CurrentFile);
+        }
+
+        [Fact]
+        public void MergeSortedArraysInterleavesKeysAndSatellites()
+        {
+            double[] merged;
+            List<double[]> satellites;
+
+            MergingUtilties.MergeSortedArrays(new double[] { 1, 4, 5 }, new List<double[]> { new double[] { 10, 40, 50 } },
+                                              new double[] { 2, 3 }, new List<double[]> { new double[] { 20, 30 } },
+                                              out merged, out satellites);
+
+            Assert.Equal(new double[] { 1, 2, 3, 4, 5 }, merged);
+            Assert.Equal(new double[] { 10, 20, 30, 40, 50 }, satellites[0]);
+        }
+    }
+}
