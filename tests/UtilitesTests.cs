@@ -8,6 +8,40 @@ namespace Tests
 {
     public class UtilitesTests
     {
+        /// <summary>
+        /// A caller's class derived from FileParser, reaching its protected members.
+        /// </summary>
+        private class LineFile : FileParser
+        {
+            public List<string> Lines
+            {
+                get
+                {
+                    return mLines;
+                }
+            }
+
+            public bool Import(string filename, out string errormessage)
+            {
+                return _ImportFile(filename, out errormessage);
+            }
+        }
+
+        [Fact]
+        public void ImportFileReplacesTheLinesOrFailsWithAMessage()
+        {
+            LineFile file = new LineFile();
+            string errormessage;
+
+            Assert.True(file.Import(TempFiles.Write("old.txt", "old\n"), out errormessage));
+            Assert.True(file.Import(TempFiles.Write("three.txt", "one\n\nthree\n"), out errormessage));
+            Assert.Equal("", errormessage);
+            Assert.Equal(new[] { "one", "", "three" }, file.Lines);
+
+            Assert.False(file.Import(TempFiles.PathOf("absent.txt"), out errormessage));
+            Assert.Contains("absent.txt", errormessage);
+        }
+
         [Fact]
         public void FileInformationReportsEachChangeOnceAndASwitch()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace BRIRENIX.Utilites
 {
@@ -18,7 +19,22 @@ namespace BRIRENIX.Utilites
 
         protected bool _ImportFile(string filename, out string errormessage)
         {
-            throw new Exception("Implementation is not finished");
+            string[] lines;
+            try
+            {
+                lines = File.ReadAllLines(filename);
+            }
+            catch (Exception e)
+            {
+                errormessage = e.Message;
+                return false;
+            }
+
+            // The file's lines replace what the list held, in file order.
+            mLines.Clear();
+            mLines.AddRange(lines);
+            errormessage = "";
+            return true;
         }
 
 
