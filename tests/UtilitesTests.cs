@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -61,6 +62,49 @@ namespace Tests
 
             Assert.True(info.IsFileModified(second));
             Assert.Equal(second, info.CurrentFile);
+        }
+
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(false, false)]
+        [InlineData(true, true)]
+        [InlineData(true, false)]
+        public void SortsMoveSatellitesWithTheKeys(bool quick, bool ascending)
+        {
+            double[] keys = { 3, 1, 2 };
+            double[] satellite = { 30, 10, 20 };
+            List<double[]> sarrays = new List<double[]> { satellite };
+
+            if (quick)
+                SortingUtilities.QuickSort(keys, sarrays, ascending);
+            else
+                SortingUtilities.BubbleSort(keys, sarrays, ascending);
+
+            double[] expected = ascending ? new double[] { 1, 2, 3 } : new double[] { 3, 2, 1 };
+            Assert.Equal(expected, keys);
+            Assert.Equal(Array.ConvertAll(expected, k => k * 10), satellite);
+        }
+
+        [Fact]
+        public void BubbleSortDescendingKeepsEqualKeysInOrder()
+        {
+            double[] keys = { 1, 2, 1, 3 };
+            double[] satellite = { 10, 20, 11, 30 };
+
+            SortingUtilities.BubbleSort(keys, new List<double[]> { satellite }, false);
+
+            Assert.Equal(new double[] { 30, 20, 10, 11 }, satellite);
+        }
+
+        [Fact]
+        public void QuickSortTakesEmptyAndSingleArrays()
+        {
+            double[] single = { 5 };
+
+            SortingUtilities.QuickSort(new double[0], new List<double[]> { new double[0] }, true);
+            SortingUtilities.QuickSort(single, new List<double[]> { new double[] { 50 } }, false);
+
+            Assert.Equal(new double[] { 5 }, single);
         }
 
         [Fact]

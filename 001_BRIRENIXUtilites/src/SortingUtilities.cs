@@ -15,20 +15,19 @@ namespace BRIRENIX.Utilites
         /// <param name="ascending"></param>
         public static void BubbleSort(double[] marray, List<double[]> sarrays, bool ascending)
         {
-            // The ascending flag is ignored; the order produced is always ascending.
             bool swapped = false;
             int nelements = (int)marray.Length;
 
             do
             {
                 swapped = false;
-                // After each pass the largest remaining value sits at the end, so the scan range
-                // shrinks by one.
+                // After each pass the last remaining value in sort order sits at the end, so the scan
+                // range shrinks by one.
                 for (int n = 0; n < nelements - 1; n++)
                 {
                     // Strict comparison leaves equal keys in their original order, so the sort is
                     // stable.
-                    if (marray[n] > marray[n + 1])
+                    if (ascending ? marray[n] > marray[n + 1] : marray[n] < marray[n + 1])
                     {
                         Swap(marray, sarrays, n, n + 1);
                         swapped = true;
@@ -69,7 +68,38 @@ namespace BRIRENIX.Utilites
         /// <param name="ascending"></param>
         public static void QuickSort(double[] marray, List<double[]> sarrays, bool ascending)
         {
+            _QuickSort(marray, sarrays, ascending, 0, marray.Length - 1);
+        }
 
+        /// <summary>
+        /// Quick sort of the index range from low to high, both included
+        /// </summary>
+        /// <param name="marray"></param>
+        /// <param name="sarrays"></param>
+        /// <param name="ascending"></param>
+        /// <param name="low"></param>
+        /// <param name="high"></param>
+        private static void _QuickSort(double[] marray, List<double[]> sarrays, bool ascending, int low, int high)
+        {
+            if (low >= high)
+                return;
+
+            // The last element is the pivot; every element that sorts before it is moved to the
+            // front of the range, then the pivot is put right after them.
+            double pivot = marray[high];
+            int store = low;
+            for (int n = low; n < high; n++)
+            {
+                if (ascending ? marray[n] < pivot : marray[n] > pivot)
+                {
+                    Swap(marray, sarrays, n, store);
+                    store++;
+                }
+            }
+            Swap(marray, sarrays, store, high);
+
+            _QuickSort(marray, sarrays, ascending, low, store - 1);
+            _QuickSort(marray, sarrays, ascending, store + 1, high);
         }
 
     }
