@@ -9,16 +9,32 @@ namespace Tests
     public class LogFileTests
     {
         [Fact]
-        public void LogBaseWriterThreadFlushesOnStop()
+        public void LogBasePurgeModeSwitchesBetweenOverwriteAndAppend()
         {
-            string name = TempFiles.PathOf("thread.log");
+            string name = TempFiles.PathOf("mode.log");
             LogBase log = new LogBase(name, 1);
+            Action<string> batch = message =>
+            {
+                log.Start(true);
+                log.Record(message);
+                log.Stop();
+            };
 
-            log.Start(true);
-            log.Record("first message");
-            log.Stop();
+            batch("batch one");
+            batch("batch two");
+            Assert.Contains("):  batch one\n", File.ReadAllText(name));
 
-            Assert.Contains("):  first message\n", File.ReadAllText(name));
+            log.SetFilePurgeModeToOverwrite(true);
+            batch("batch three");
+            string text = File.ReadAllText(name);
+            Assert.DoesNotContain("batch two", text);
+            Assert.Contains("batch three", text);
+
+            log.SetFilePurgeModeToOverwrite(false);
+            batch("batch four");
+            text = File.ReadAllText(name);
+            Assert.Contains("batch three", text);
+            Assert.Contains("batch four", text);
         }
 
         [Fact]

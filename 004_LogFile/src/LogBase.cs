@@ -136,8 +136,7 @@ namespace LogFile
 
         public void SetFilePurgeModeToOverwrite(bool mode)
         {
-            // The argument is ignored: any call switches every later Purge to overwrite.
-            mModeAppendFile = false;
+            mModeAppendFile = !mode;
         }
 
         private void SetLogFileName()
