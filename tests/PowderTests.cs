@@ -68,6 +68,37 @@ namespace Tests
         }
 
         [Fact]
+        public void ImportFromPowderDataFileReadsBackAFullprofExport()
+        {
+            string name = TempFiles.PathOf("roundtrip.dat");
+            _Quarters().ExportInFullprofFormat(name);
+            PowderDataReduction reduction = new PowderDataReduction();
+
+            reduction.ImportFromPowderDataFile(name);
+
+            Assert.Equal(4, reduction.GetBinnedDataSize());
+            double[] twothetas = new double[4], intensities = new double[4], esds = new double[4];
+            Assert.True(reduction.GetData(twothetas, intensities, esds));
+            Assert.Equal(new double[] { 10, 10.25, 10.5, 10.75 }, twothetas);
+            Assert.Equal(new double[] { 100, 200, 400, 800 }, intensities);
+            Assert.Equal(new double[] { 10, 20, 30, 40 }, esds);
+        }
+
+        [Fact]
+        public void SetBinnedDataSetTakesTheSizeOfASmallerDataSet()
+        {
+            string name = TempFiles.PathOf("smaller.gsa");
+            PowderDataReduction reduction = new PowderDataReduction(2, 5);
+
+            reduction.SetBinnedDataSet(new double[] { 10, 10.25, 10.5 }, new double[] { 100, 200, 400 },
+                                       new double[] { 10, 20, 30 });
+
+            Assert.Equal(3, reduction.GetBinnedDataSize());
+            reduction.ReBinForGSAS(0.125, name, true);
+            Assert.Equal("BANK 1 5 1 CONST 1000.000   12.500 0 0 ESD", _TrimmedLines(name)[1]);
+        }
+
+        [Fact]
         public void ErrorPathsOfTheReduction()
         {
             PowderDataReduction reduction = new PowderDataReduction();

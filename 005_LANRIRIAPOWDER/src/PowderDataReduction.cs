@@ -114,11 +114,11 @@ namespace LANRIRIA.POWDER
                 throw new Exception(errmsg);
             }
 
-            // The storage is only ever grown, never shrunk. After a smaller input, the arrays keep
-            // stale values beyond the copied length, and Length still reports the larger capacity.
-            if (mBinnedTwoThetas.Length < twothetas.Length
-                || mBinnedIntensities.Length < intensities.Length
-                || mBinnedEsts.Length < esds.Length)
+            // The storage takes the length of the data set handed in, so Length reports its size
+            // and no stale values are left beyond it.
+            if (mBinnedTwoThetas.Length != twothetas.Length
+                || mBinnedIntensities.Length != intensities.Length
+                || mBinnedEsts.Length != esds.Length)
             {
                 int max_n = Math.Max(twothetas.Length, Math.Max(intensities.Length, esds.Length));
                 mBinnedTwoThetas = new double[max_n];
@@ -144,7 +144,14 @@ namespace LANRIRIA.POWDER
         /// <param name="filename"></param>
         public void ImportFromPowderDataFile(string filename)
         {
-            throw new Exception("to be implemented");
+            // The columns are those ExportInFullprofFormat writes: two-theta, intensity, esd.
+            List<double[]> datacollist;
+            List<string> banklines;
+            DataFileParser.ParseColumnDataFile(filename, 3, out datacollist, out banklines);
+
+            mBinnedTwoThetas = datacollist[0];
+            mBinnedIntensities = datacollist[1];
+            mBinnedEsts = datacollist[2];
         }
 
         /// <summary>
