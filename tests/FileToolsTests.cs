@@ -46,6 +46,7 @@ namespace Tests
 
             Exception e = Assert.Throws<Exception>(() => DataFileParser.ParseColumnDataFile(name, 3, out columns, out comments));
             Assert.Contains("Line 2: 4 5", e.Message);
+            File.Open(name, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
         }
 
         [Fact]

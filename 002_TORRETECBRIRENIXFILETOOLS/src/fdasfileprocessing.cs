@@ -62,9 +62,7 @@ namespace TORRETEC.BRIRENIX.FILETOOLS
             outputarray = new List<double[]>();
             comments = new List<string>();
 
-            StreamReader sr;
-
-            sr = new StreamReader(filename);
+            using StreamReader sr = new StreamReader(filename);
 
             int n = 0;
 
