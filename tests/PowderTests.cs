@@ -68,6 +68,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ReBinForGSASTakesMoreThan32767Points()
+        {
+            string name = TempFiles.PathOf("fine.gsa");
+            PowderDataReduction reduction = new PowderDataReduction(1, 2);
+            reduction.SetBinnedDataSet(new double[] { 10, 13.3 }, new double[] { 100, 430 }, new double[] { 10, 43 });
+
+            reduction.ReBinForGSAS(0.0001, name, true);
+
+            Assert.Equal("BANK 1 33001 6601 CONST 1000.000    0.010 0 0 ESD", _TrimmedLines(name)[1]);
+        }
+
+        [Fact]
         public void ImportFromPowderDataFileReadsBackAFullprofExport()
         {
             string name = TempFiles.PathOf("roundtrip.dat");

@@ -169,9 +169,7 @@ namespace LANRIRIA.POWDER
             {
                 // Automatic step is the mean spacing of the binned points, truncated toward zero
                 // to three decimals by the Int16 conversion. Example: 0 to 10 degrees over 801
-                // points gives 10/800 = 0.0125, stored as 12/1000 = 0.012. The span divided by the
-                // step must stay within the Int16 range of 32767, or Convert.ToInt16 throws
-                // OverflowException.
+                // points gives 10/800 = 0.0125, stored as 12/1000 = 0.012.
                 ui_stepsize = Convert.ToInt16((x1 - x0)/(numsize-1) *1000.0)/1000.0;
             }
             else
@@ -180,8 +178,8 @@ namespace LANRIRIA.POWDER
             }
 
             // re-calculate the size of 
-            numsize = Convert.ToInt16((x1 - x0) / ui_stepsize);
-            // The quotient above is rounded by Convert.ToInt16, so this adds one more point only
+            numsize = Convert.ToInt32((x1 - x0) / ui_stepsize);
+            // The quotient above is rounded by Convert.ToInt32, so this adds one more point only
             // when the last grid point still lies at or below the top angle. Example: span 10 with
             // step 0.012 gives 833, and 833*0.012 = 9.996 <= 10, so there are 834 points.
             if (x0 + numsize*ui_stepsize <= x1) numsize++;
