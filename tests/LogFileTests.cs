@@ -80,5 +80,21 @@ namespace Tests
             log.SetLogFileName(TempFiles.PathOf("lowspeed2.log"));
             Assert.Equal("t128\t128\t2.5\t300", File.ReadAllLines(first)[128]);
         }
+
+        [Fact]
+        public void LowSpeedLogsKeepsReadingsRecordedBeforeAFileName()
+        {
+            LowSpeedHardwareLogs log = new LowSpeedHardwareLogs();
+            for (int i = 0; i < 128; i++)
+                log.Record("t" + i, i, 2.5, 300);
+
+            string name = TempFiles.PathOf("lowspeed3.log");
+            log.SetLogFileName(name);
+            log.Record("t128", 128, 2.5, 300);
+
+            string[] lines = File.ReadAllLines(name);
+            Assert.Equal(129, lines.Length);
+            Assert.Equal("t0\t0\t2.5\t300", lines[0]);
+        }
     }
 }

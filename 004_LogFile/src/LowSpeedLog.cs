@@ -44,6 +44,10 @@ namespace LogFile
             maxListLength = 128;
             mList = new LinkedList<LakeshoreInfo>();
             listLength = 0;
+
+            // Finalizers are not run when the process exits, so the readings still buffered are
+            // written then.
+            AppDomain.CurrentDomain.ProcessExit += delegate { Purge(true); };
         }
         // destroy object will save the buffered file
         ~LowSpeedHardwareLogs()
@@ -106,9 +110,9 @@ namespace LogFile
         // Save the buffered data to the file.
         private void Purge(bool finished)
         {
-            // Equality is enough because Record adds one reading and calls this each time, so the
-            // count reaches the limit exactly before it could pass it.
-            if (listLength == maxListLength || finished  )
+            // Readings wait in the buffer until a file name is set, so the count may have passed
+            // the limit by the time they can be written.
+            if (mFileInfo != null && (listLength >= maxListLength || finished  ))
             {
                 // Write the purged information to the file
                 StreamWriter sw = mFileInfo.AppendText();
