@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 namespace LogFile
 {
@@ -54,6 +55,10 @@ namespace LogFile
 
             // and tries to open the file, if it is not existed, create the file
             SetLogFileName();
+
+            // Finalizers are not run when the process exits, so the messages still buffered are
+            // written then.
+            AppDomain.CurrentDomain.ProcessExit += delegate { Purge(); };
         }
 
         /// <summary>
@@ -167,7 +172,9 @@ namespace LogFile
             fs.Close();
         }
 
-        // Save the buffered data to the file.
+        // Save the buffered data to the file. One Purge runs at a time, so concurrent callers neither
+        // drain the list twice nor write the file over each other.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void Purge()
         {
             // The count is read before taking the lock, so messages added in between stay buffered
@@ -212,7 +219,7 @@ namespace LogFile
                             // file ends up holding only the latest batch.
                             if (!mModeAppendFile) CreateLogFile();
 
-                            StreamWriter sw = mFileInfo.AppendText();
+                            using StreamWriter sw = mFileInfo.AppendText();
                             sw.Write(message_buffer);
                             sw.Close();
                             successflag = true;
