@@ -17,7 +17,7 @@ namespace TORRETEC.BRIRENIX.MathTools
 		public static void SearchNearest(double x, double[] xs, double[] ys, int low, int
 			high, out double x1, out double x2, out double y1, out double y2)
 		{
-			bool objToBreak = false;
+			bool found = false;
 			y2 = y1=x2=x1 = -0.000000000000000000999;
 
 			// Passing -1 as high means search to the last element.
@@ -42,7 +42,7 @@ namespace TORRETEC.BRIRENIX.MathTools
 			}
 			else
 			{
-				while (low < high && !objToBreak)  
+				while (low < high && !found)  
 				{		
 					if(high-low == 1)
 					{
@@ -52,7 +52,7 @@ namespace TORRETEC.BRIRENIX.MathTools
 							x2 = xs[high];
 							y1 = ys[low];
 							y2 = ys[high];
-							objToBreak = true;
+							found = true;
 
 						}
 						else 
@@ -84,7 +84,7 @@ namespace TORRETEC.BRIRENIX.MathTools
 								x2 = xs[mid];
 								y1 = ys[mid-1];
 								y2 = ys[mid];
-								objToBreak = true;
+								found = true;
 				
 							}
 							else
@@ -94,7 +94,7 @@ namespace TORRETEC.BRIRENIX.MathTools
 								x2 = xs[mid+1];
 								y1 = ys[mid];
 								y2 = ys[mid+1];
-								objToBreak = true;
+								found = true;
 				
 							}
 						}
