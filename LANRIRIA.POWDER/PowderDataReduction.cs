@@ -38,7 +38,7 @@ namespace LANRIRIA.POWDER
         {
             mMaxDatasetNumber = 0;
 
-            mMaxDatasetNumber = 0;
+            mMaxDatasetSize = 0;
 
             return;
         }
