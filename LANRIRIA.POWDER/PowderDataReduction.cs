@@ -600,12 +600,12 @@ namespace LANRIRIA.POWDER
         /// <param name="twotheta"></param>
         private double _InterpolateI(double twotheta)
         {
-            double x0, y0, x1, y1;
+            double x1, x2, y1, y2;
             // Intensity is linearly interpolated between the neighbouring binned points that
             // SearchNearest finds over the full index range.
             TORRETEC.BRIRENIX.MathTools.Interpolate.SearchNearest(twotheta, mBinnedTwoThetas, mBinnedIntensities,
-                0, mBinnedTwoThetas.Length-1, out x0, out y0, out x1, out y1);
-            double y = TORRETEC.BRIRENIX.MathTools.Interpolate.linearInterpolate(twotheta, x0, x1, y0, y1);
+                0, mBinnedTwoThetas.Length-1, out x1, out x2, out y1, out y2);
+            double y = TORRETEC.BRIRENIX.MathTools.Interpolate.linearInterpolate(twotheta, x1, y1, x2, y2);
 
             return y;
         }
@@ -617,10 +617,10 @@ namespace LANRIRIA.POWDER
         /// <returns></returns>
         private double _InterpolateEsd(double twotheta)
         {
-            double x0, y0, x1, y1;
+            double x1, x2, y1, y2;
             TORRETEC.BRIRENIX.MathTools.Interpolate.SearchNearest(twotheta, mBinnedTwoThetas, mBinnedEsts,
-                0, mBinnedTwoThetas.Length-1, out x0, out y0, out x1, out y1);
-            double y = TORRETEC.BRIRENIX.MathTools.Interpolate.linearInterpolate(twotheta, x0, x1, y0, y1);
+                0, mBinnedTwoThetas.Length-1, out x1, out x2, out y1, out y2);
+            double y = TORRETEC.BRIRENIX.MathTools.Interpolate.linearInterpolate(twotheta, x1, y1, x2, y2);
 
             return y;
         }
