@@ -16,7 +16,7 @@ namespace BRIRENIX.Utilites
         public static void BubbleSort(double[] marray, List<double[]> sarrays, bool ascending)
         {
             bool swapped = false;
-            int nelements = (int)marray.Length;
+            int nelements = marray.Length;
 
             do
             {
