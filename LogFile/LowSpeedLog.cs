@@ -123,8 +123,8 @@ namespace LogFile
                 {
                     LakeshoreInfo element = mList.First.Value;
                     mList.RemoveFirst();
-                    string string2 = String.Format("{0}\t{1}\t{2}\t{3}", element.logTime, element.mSensorA, element.mSensorB, element.mSetPoint);
-                    sw.WriteLine(string2);
+                    string line = String.Format("{0}\t{1}\t{2}\t{3}", element.logTime, element.mSensorA, element.mSensorB, element.mSetPoint);
+                    sw.WriteLine(line);
                 }
                 sw.Close();
                 listLength = 0;
