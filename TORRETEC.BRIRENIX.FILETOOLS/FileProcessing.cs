@@ -160,7 +160,7 @@ namespace TORRETEC.BRIRENIX.FILETOOLS
                 {
                     // Each value is left-aligned in 10 characters with three decimals, e.g. 2.5
                     // gives "2.500 " padded to width 10.
-                    line = line + string.Format("{0,-" + 10 + ":0.000 }", dataarrays[j][i]);
+                    line = line + string.Format("{0,-10:0.000 }", dataarrays[j][i]);
 
                 }
 
