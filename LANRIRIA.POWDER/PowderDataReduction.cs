@@ -319,7 +319,7 @@ namespace LANRIRIA.POWDER
         {
             // initialize
             double[] twotheta = new double[0];
-            double[] x = new double[0];
+            double[] y = new double[0];
             double[] m = new double[0];
             List<double[]> yme = new List<double[]>();
 
@@ -350,7 +350,7 @@ namespace LANRIRIA.POWDER
                 // all three accumulated arrays are empty, so the merge takes in only the first
                 // file.
                 yme.Clear();
-                yme.Add(x);
+                yme.Add(y);
                 yme.Add(m);
 
                 double[] mergedtwotheta;
@@ -364,12 +364,12 @@ namespace LANRIRIA.POWDER
 
                 twotheta = mergedtwotheta;
                 yme = mergedyme;
-                x = yme[0];
+                y = yme[0];
                 m = yme[1];
             }
 
             /// bin raw data
-            BinRawData(twotheta, x, m, tolerance);
+            BinRawData(twotheta, y, m, tolerance);
 
             // This is the number of bins, since BinRawData resizes the binned arrays exactly to
             // the bin count.
